@@ -168,7 +168,7 @@ namespace rescueteam
             // Click hook: for every feature except the production booster, a failed condition
             // check on a level with a rescue base shows the blocked path and fires a can't-do
             // event. Entities whose clicks are disabled are always refused.
-            FeatureBase.myClickConditionHook = delegate (a.Entity entity, FeatureBase feature, bool allConditionsCheckState)
+            FeatureBase.myClickConditionHook = delegate (D.Entity entity, FeatureBase feature, bool allConditionsCheckState)
             {
                 if (feature.getName() != RescueTeamStrings.str_boosterUpgradeProduction)
                 {

@@ -153,7 +153,7 @@ namespace rescueteam.logic
 
         public static bool isShopItemPurchased(int itemNum)
         {
-            return GameServices.preferences.getFlag(GameServices.getCurrentUserId() + "_SHOP_ITEM_PURCHASED_" + itemNum);
+            return GameServices.Profiles.getBool(GameServices.getPlayerName() + "_SHOP_ITEM_PURCHASED_" + itemNum, false);
         }
 
         private static Str[] myWorkerIdleSequences = new Str[] { SystemStrings.str_idle0, SystemStrings.str_idle1, Str.create("work5") };
@@ -173,34 +173,34 @@ namespace rescueteam.logic
 
         public static int getEvidenceVariableValue(int evidenceIndex)
         {
-            return GameServices.variables.getVariableValueAsInt(Str.create("evidence" + evidenceIndex));
+            return GameServices.Variables.getVariableValueAsInt(Str.create("evidence" + evidenceIndex));
         }
 
         public static bool isEvidenceFound(string evidenceIndexString)
         {
-            return GameServices.preferences.getBool(GameServices.getCurrentUserId() + "_EVIDENCE_FOUND_" + evidenceIndexString, false);
+            return GameServices.Profiles.getBool(GameServices.getPlayerName() + "_EVIDENCE_FOUND_" + evidenceIndexString, false);
         }
 
         // Значки разыскиваемых преступников
 
         public static int getCriminalTagVariableValue(int criminalTagIndex)
         {
-            return GameServices.variables.getVariableValueAsInt(Str.create("criminalTag" + criminalTagIndex));
+            return GameServices.Variables.getVariableValueAsInt(Str.create("criminalTag" + criminalTagIndex));
         }
 
         public static bool isCriminalTagFound(int criminalTagIndex)
         {
-            return GameServices.preferences.getBool(GameServices.getCurrentUserId() + "_CRIMINAL_TAG_FOUND_" + criminalTagIndex, false);
+            return GameServices.Profiles.getBool(GameServices.getPlayerName() + "_CRIMINAL_TAG_FOUND_" + criminalTagIndex, false);
         }
 
         public static bool isCriminalTagWasShown(int criminalTagIndex)
         {
-            return GameServices.preferences.getBool(GameServices.getCurrentUserId() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, false);
+            return GameServices.Profiles.getBool(GameServices.getPlayerName() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, false);
         }
 
         public static void setCriminalTagShown(int criminalTagIndex)
         {
-            GameServices.preferences.setBool(GameServices.getCurrentUserId() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
+            GameServices.Profiles.setValue(GameServices.getPlayerName() + "_CRIMINAL_TAG_SHOWN_" + criminalTagIndex, true);
         }
 
 
@@ -210,7 +210,7 @@ namespace rescueteam.logic
         {
             if (textObject != null)
             {
-                int totalCoins = GameServices.preferences.getInt(GameServices.getCurrentUserId() + "_SHOP_POINTS");
+                int totalCoins = GameServices.Profiles.getInt(GameServices.getPlayerName() + "_SHOP_POINTS");
                 textObject.setTextAsIs(StringUtils.formatInt(totalCoins));
             }
         }

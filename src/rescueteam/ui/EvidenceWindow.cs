@@ -17,17 +17,17 @@ namespace rescueteam.ui
         /// One icon slot per evidence index; the child objects must be named "evidence0" up to the
         /// total count minus one.
         /// </summary>
-        private readonly MeshAnimatorObject[] myEvidences = new MeshAnimatorObject[TabSettings.getTotalEvidenceCount()];
+        private readonly MeshAnimatorObject[] myEvidences = new MeshAnimatorObject[TabSettings.getEvidenceCount()];
         /// <summary>
         /// Static so the hover lambdas read the flags of the last window opened; refreshed on every
         /// onCreated.
         /// </summary>
-        private static bool[] evidenceFound = new bool[TabSettings.getTotalEvidenceCount()];
+        private static bool[] evidenceFound = new bool[TabSettings.getEvidenceCount()];
 
         private static readonly ni.utils.str.Str str_thingLocked = "gmstandartsectwoitm0";
 
         /// <summary>
-        /// Indexed by evidence number, so it needs at least getTotalEvidenceCount() entries or
+        /// Indexed by evidence number, so it needs at least getEvidenceCount() entries or
         /// showEvidence throws.
         /// </summary>
         private static List<ni.utils.str.Str> thingNames = new List<ni.utils.str.Str>
@@ -51,7 +51,7 @@ namespace rescueteam.ui
         {
             base.onCreated();
 
-            for (int i = 0; i < TabSettings.getTotalEvidenceCount(); i++)
+            for (int i = 0; i < TabSettings.getEvidenceCount(); i++)
             {
                 var evidenceIcon = getChildByName<MeshAnimatorObject>("evidence" + i);
                 myEvidences[i] = evidenceIcon;
@@ -84,7 +84,7 @@ namespace rescueteam.ui
             // Found flags must be filled before the hover handlers fire; they read evidenceFound
             // at hover time, not at setup.
             var fragmentsCount = 0;
-            for (int i = 0; i < TabSettings.getTotalEvidenceCount(); i++)
+            for (int i = 0; i < TabSettings.getEvidenceCount(); i++)
             {
                 evidenceFound[i] = RescueTeamLogicHelper.isEvidenceFound(i.ToString());
                 if (evidenceFound[i])
@@ -99,11 +99,11 @@ namespace rescueteam.ui
             {
                 // Full set uses work2, at least half uses work1, otherwise the default sequence
                 // stays. With 6 items, 3 found already gives work1 (integer 6 / 2 = 3).
-                if (fragmentsCount == TabSettings.getTotalEvidenceCount())
+                if (fragmentsCount == TabSettings.getEvidenceCount())
                 {
                     statHan.setSequence(SystemStrings.str_work2);
                 }
-                else if (fragmentsCount >= TabSettings.getTotalEvidenceCount() / 2)
+                else if (fragmentsCount >= TabSettings.getEvidenceCount() / 2)
                 {
                     statHan.setSequence(SystemStrings.str_work1);
                 }
@@ -113,16 +113,16 @@ namespace rescueteam.ui
             var currentMapString = GameServices.getCurrentMapString().String;
             // Only a new best count is stored per map, so reopening with fewer found never lowers
             // it, and only then is the achievement flag cleared.
-            if (GameServices.myStatsManager.getDataNum(currentMapString + "_EVIDENCE_COUNT") < fragmentsCount)
+            if (GameServices.Profiles.getInt(currentMapString + "_EVIDENCE_COUNT") < fragmentsCount)
             {
-                GameServices.myStatsManager.setDataNum(currentMapString + "_EVIDENCE_COUNT", fragmentsCount);
-                GameServices.myDataManager.setDataBool("achiev_recieved", false, DataManager.CacheType.CacheType_File, false);
+                GameServices.Profiles.setValue(currentMapString + "_EVIDENCE_COUNT", fragmentsCount);
+                GameServices.Profiles.setValue("achiev_recieved", false);
             }
             
             myEvidencesCounterText = getChildByName<TextObjectTMP>("evidenceCounterText");
             if (myEvidencesCounterText != null)
             {
-                myEvidencesCounterText.setTextAsIs(fragmentsCount + "/" + TabSettings.getTotalEvidenceCount());
+                myEvidencesCounterText.setTextAsIs(fragmentsCount + "/" + TabSettings.getEvidenceCount());
             }
 
             myEvidencesProgress = getChildByName<NIProgressbarMesh>("evidencesProgress");
@@ -130,7 +130,7 @@ namespace rescueteam.ui
             {
                 // Cast to float before dividing; integer division would give 0 until every item is
                 // found.
-                myEvidencesProgress.setValue(((float) fragmentsCount) / TabSettings.getTotalEvidenceCount());
+                myEvidencesProgress.setValue(((float) fragmentsCount) / TabSettings.getEvidenceCount());
             }
         }
 
@@ -149,7 +149,7 @@ namespace rescueteam.ui
                 {
                     myEvidenceInfoPopup.setTexts("%evidence_not_found%", "", "");
                 }
-                var pos = evidenceIcon._sys_transform.position;
+                var pos = evidenceIcon.transform.position;
                 // Shown one unit above the icon and two units nearer the camera on z.
                 myEvidenceInfoPopup.showPopup(new Vector3(pos.x, pos.y + 1f, pos.z - 2f));
             });

@@ -43,7 +43,7 @@ namespace rescueteam.ui
             // shown.
             if (!string.IsNullOrEmpty(myText))
             {
-                FaceTutorialPopup popup = GameServices.myUIMan.openWindow<FaceTutorialPopup>(str_DataWindows_FaceTutorialPopup, WindowType.Tooltip);
+                FaceTutorialPopup popup = GameServices.Windows.openWindow<FaceTutorialPopup>(str_DataWindows_FaceTutorialPopup, WindowType.Tooltip);
 
                 // Tilts the bubble 10 degrees; the transform data must get the same angle or a
                 // rebuild would reset it.

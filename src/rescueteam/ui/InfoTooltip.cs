@@ -22,7 +22,7 @@ namespace rescueteam.ui
 
         protected override BaseObject getContent()
         {
-            UIWindowBaseObject window = GameServices.myUIMan.createAsControl<UIWindowBaseObject>(strInfoTooltipPath.String);
+            UIWindowBaseObject window = GameServices.Windows.createAsControl<UIWindowBaseObject>(strInfoTooltipPath.String);
             window.loadFromFile(strInfoTooltipPath);
 
             return window;

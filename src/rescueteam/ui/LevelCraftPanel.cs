@@ -62,12 +62,12 @@ namespace rescueteam.ui
         /// </summary>
         public void initialize()
         {
-            var levelLoadedEventListenerHolder = GameServices.myEventMan.registerListener<ni.game.based.LevelLoadedEvent>(
+            var levelLoadedEventListenerHolder = GameServices.Events.registerListener<ni.game.based.LevelLoadedEvent>(
                 evn =>
                 {
                     createResourcesAmountUpdaters();
                 });
-            var levelUnLoadedEventListenerHolder = GameServices.myEventMan.registerListener<ni.game.based.LevelUnLoadedEvent>(
+            var levelUnLoadedEventListenerHolder = GameServices.Events.registerListener<ni.game.based.LevelUnLoadedEvent>(
                 evn =>
                 {
                     reset();
@@ -94,12 +94,12 @@ namespace rescueteam.ui
             if (component == null)
             {
                 component =
-                    GameServices.myUIMan.createAsControl<SpecialResourceComponent>(System.String.Format("SpecialResourceComponent_{0}", specialResourceComponentID));
+                    GameServices.Windows.createAsControl<SpecialResourceComponent>(System.String.Format("SpecialResourceComponent_{0}", specialResourceComponentID));
                 specialResourceComponentID++;
                 component.loadFromFile(str_SpecialResourceComponentPath);
                 component.setIcon(LogicHelper.getIcon2Name(varName), isHoverableIcons);
                 component.setVarName(varName);
-                mySpecialResourceComponentsMap.set(varName, component);
+                mySpecialResourceComponentsMap.put(varName, component);
                 mySpecialResourceList.Add(varName);
                 // Placed with the list count already raised; a later repositioning corrects every
                 // visible item.
@@ -115,7 +115,7 @@ namespace rescueteam.ui
 
                     tween.setCompleteAction(() =>
                     {
-                        GameServices.myEventMan.fireEvent(new ActionEvent(System.String.Format("shown_specialResourceComponent:{0}", varName)));
+                        GameServices.Events.fireEvent(new ActionEvent(System.String.Format("shown_specialResourceComponent:{0}", varName)));
                     });
 
                     TweenManager.registerTween(tween);
@@ -214,7 +214,7 @@ namespace rescueteam.ui
             // listeners.
             reset();
 
-            myVariables = GameServices.myVarManager.getVariables(strSpecialResources);
+            myVariables = GameServices.Variables.getVariables(strSpecialResources);
             for (int i = 0; i < myVariables.Count; i++)
             {
                 myUpdaters.Add(new SpecialResourceAmountUpdater(this, myVariables[i]));
@@ -287,7 +287,7 @@ namespace rescueteam.ui
                 mySpecialResourceIcon.setMesh(resName);
                 // The trajectory is reset so the new icon does not carry over the old one's
                 // motion.
-                mySpecialResourceIcon.myMeshAnimator.getEntity().get<AnimationWithUVAnimationInfo.TrajectoryComponent>(AnimationWithUVAnimationInfo.TrajectoryComponent.typeId).reset();
+                mySpecialResourceIcon.myMeshAnimator.getEntity().getComponent<AnimationWithUVAnimationInfo.TrajectoryComponent>(AnimationWithUVAnimationInfo.TrajectoryComponent.typeId).reset();
                 var shadow = mySpecialResourceIcon.myMeshAnimator.getShadow();
                 if (shadow != null)
                 {
@@ -318,7 +318,7 @@ namespace rescueteam.ui
                             }
 
                             mySpecialResourceInfoPopup.hidePopup(true);
-                            var pos = mySpecialResourceIcon._sys_transform.position;
+                            var pos = mySpecialResourceIcon.transform.position;
                             // Localisation key made from the variable name, as %name%.
                             mySpecialResourceInfoPopup.setTexts(System.String.Format("%{0}%", myVarName), "", "");
                             // Fixed z of 100, unlike the evidence window, which places it relative
@@ -350,7 +350,7 @@ namespace rescueteam.ui
 
                     mySpecialResourceIcon.setLBClickListener(() =>
                     {
-                        GameServices.myEventMan.fireEvent(
+                        GameServices.Events.fireEvent(
                             new SpecialResourceIconClickEvent(mySpecialResourceIcon, myVarName));
                     });
                 }

@@ -24,6 +24,7 @@ using ni.game.achievements.triggers;
 using ni.pf.trees;
 
 using ni.game.based.text;
+using D;
 
 namespace rescueteam.ui {
 	/// <summary>
@@ -112,7 +113,7 @@ namespace rescueteam.ui {
 		public static void	removeCirclesEffect(Entity entity) {
 			RunnerJob runner = (RunnerJob)EntityUtils.getObjectFromBlackboard(entity, str_otherCirclesRunnerJob);
 			if (runner != null) {
-				GameServices.Actions.removeAction(runner);
+				GameServices.Jobs.removeJob(runner);
 			}
 		}
 		
@@ -137,17 +138,17 @@ namespace rescueteam.ui {
 			
 			//уничтожим добавленные ранее круги - если вдруг
 			
-			MeshPartsComponent meshParts = entity.get<MeshPartsComponent>(MeshPartsComponent.ID);
+			MeshPartsComponent meshParts = entity.getComponent<MeshPartsComponent>(MeshPartsComponent.componentId);
 			
 			// The first circle starts at once; the repeating job below adds the remaining
 			// circlesCount - 1, one every 800.
-			GameServices.Actions.addAction(0, new JobCallback(()=>{
-				_runCircle(meshParts.getBaseObject(), circlesColor);
+			GameServices.Jobs.addJob(0, new JobCallback(()=>{
+				_runCircle(meshParts.getMeshAnimator(), circlesColor);
 			}), "FirstCircleRunnerJob", false, 0);
 			if (circlesCount > 1) {
 				const int circleDelay = 800; // как часто добавлять новый круг (круги накладываются и отбрасываются)
-				RunnerJob circleRunner = GameServices.Actions.addAction(circleDelay, new JobCallback(()=>{
-					_runCircle(meshParts.getBaseObject(), circlesColor);
+				RunnerJob circleRunner = GameServices.Jobs.addJob(circleDelay, new JobCallback(()=>{
+					_runCircle(meshParts.getMeshAnimator(), circlesColor);
 				}), "OtherCirclesRunnerJob", true, circlesCount - 1);
 				
 				// The handle is stored on the entity so removeCirclesEffect can find and stop this
@@ -159,8 +160,8 @@ namespace rescueteam.ui {
 				IListenerHolder mouseClickListener = null;
 				// Waits 1000 before listening, presumably so the click that started the effect
 				// does not end it; the listener removes itself on the first click.
-				GameServices.Actions.addAction(1000, new JobCallback(()=>{
-					mouseClickListener = GameServices.EM.registerListener<MouseClickEvent>(evt=>{
+				GameServices.Jobs.addJob(1000, new JobCallback(()=>{
+					mouseClickListener = GameServices.Events.registerListener<MouseClickEvent>(evt=>{
 						mouseClickListener.unlisten();
 						removeCirclesEffect(entity);
 					});
@@ -171,7 +172,7 @@ namespace rescueteam.ui {
 			// to the pool. The list is cleared in one step afterwards, so circles are not removed
 			// one by one.
 			if(myLevelUnloadedListener == null) { //зарегистрируемся на изменение уровня
-				myLevelUnloadedListener = GameServices.EM.registerListener<LevelUnLoadedEvent>(evt=>{
+				myLevelUnloadedListener = GameServices.Events.registerListener<LevelUnLoadedEvent>(evt=>{
 					for(int i=0; i < myUsedCircles.Count; i++) {
 						freeCircle(myUsedCircles[i], false);
 					}
@@ -208,7 +209,7 @@ namespace rescueteam.ui {
 				freeCircle(circle);
 			});
 			
-			GameServices.Actions.addAction(2300, new JobCallback(()=>{
+			GameServices.Jobs.addJob(2300, new JobCallback(()=>{
 				TweenManager.startTween(alphaTween);
 			}), "AlphaTweenRunnerJob", false, 0);
 		}

@@ -20,8 +20,7 @@ using rescueteam.logic;
 
 namespace rescueteam.ui {
 	/// <summary>
-	/// Tabbed shop. Each tab is a category of items, and purchases spend points saved per gameplay
-	/// mode.
+	/// Tabbed shop. Each tab is a category of items, and purchases spend points saved per player.
 	/// </summary>
 	public class ShopWindow : UIWindowBase {
 		private const int SHOPITEMSLOTCOUNT = 3;
@@ -192,8 +191,8 @@ namespace rescueteam.ui {
 		}
 		
 		private void setupItemSlots() {
-			string gameplayMode = GameServices.getCurrentGameplayMode().String;
-			int totalCoins = GameServices.SaveLoader.loadInt(gameplayMode + "_SHOP_POINTS");
+			string gameplayMode = GameServices.getPlayerName().String;
+			int totalCoins = GameServices.Profiles.getInt(gameplayMode + "_SHOP_POINTS");
 			
 			// Every category holds 4 items, so an offset of 0 or 1 stays within range for the 3
 			// slots.
@@ -238,19 +237,19 @@ namespace rescueteam.ui {
 						texts.myPurchaseButton.removeAllListeners();
 						
 						texts.myPurchaseButton.addListener((btn)=>{
-							GameServices.GameEventManager.fireSoundEvent("achiev_recieved", false, 8, false);
+							GameServices.Sounds.playSound("achiev_recieved", false, 8);
 							animateCoinText(totalCoins, totalCoins - itemCost);
 							totalCoins = totalCoins - itemCost;
-							GameServices.SaveLoader.save(gameplayMode + "_SHOP_POINTS", totalCoins);
+							GameServices.Profiles.setValue(gameplayMode + "_SHOP_POINTS", totalCoins);
 							
 							// The purchase flag and the points are saved under keys prefixed with
-							// the gameplay mode, so each mode has its own shop state.
-							GameServices.SaveLoader.save(gameplayMode + "_SHOP_ITEM_PURCHASED_" + item.myNumber, true);
+							// the player's name, the keys that completeLevel writes.
+							GameServices.Profiles.setValue(gameplayMode + "_SHOP_ITEM_PURCHASED_" + item.myNumber, true);
 							ShopManager.getShopItem(myShopItemsNames[item.myNumber]).applyModifiers();
 							// The flush happens after the modifiers are applied, so the flag,
 							// points and effects are written together.
-							GameServices.SaveLoader.save(false);
-							GameServices.BlackBoard.getVariable(Str.create("global.shop"+item.myNumber+".purchase.counter")).inc(1);
+							GameServices.Profiles.save(false);
+							GameServices.Variables.getVariable(Str.create("global.shop"+item.myNumber+".purchase.counter")).inc(1);
 							
 							setupItemSlots();
 						});

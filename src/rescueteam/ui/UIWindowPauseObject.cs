@@ -9,6 +9,7 @@ using ni.game.based;
 using ni.game.based.text;
 using ni.game.logic;
 using ni.manuscript;
+using a;
 
 namespace rescueteam.ui {
 	/// <summary>
@@ -43,18 +44,18 @@ namespace rescueteam.ui {
 			}
 			// On level unload this runs onHide, so the paused flag is cleared even if the window
 			// never closes.
-			GameServices.EM.registerListener<LevelUnLoadedEvent>(evt => onHide());
+			GameServices.Events.registerListener<LevelUnLoadedEvent>(evt => onHide());
 		}
 
 		public override void showNow() {
 			LevelManager.InLevel = false;
 			GamePauseState.setPauseWindowOpened(true);
 
-			GameServices.EM.fireEvent(new PauseWindowEvent(true));
+			GameServices.Events.fireEvent(new PauseWindowEvent(true));
 			LogicHelper.removeDarkenFromWindow(this);
-			GameServices.WM.openWithFog(this, 
+			GameServices.Windows.openWithFog(this, 
 				() => {
-					GameServices.WM.addWindow(this, WindowType.System);
+					GameServices.Windows.addWindow(this, WindowType.System);
 					onShow();
 				}
 			);
@@ -88,9 +89,9 @@ namespace rescueteam.ui {
 			ManuscriptEngine.enableScriptsForType(SystemStrings.str_tutorial, OptionsWindow.lastTutorialScriptsState);
 			// The unpause event is queued as a zero-delay system action rather than fired
 			// directly, so it runs after the hide has finished.
-			GameServices.SystemActions.addAction(0,
+			GameServices.Jobs.addJob(0,
 				new JobCallback(()=>{
-					GameServices.EM.fireEvent<PauseWindowEvent>(new PauseWindowEvent(false));
+					GameServices.Events.fireEvent<PauseWindowEvent>(new PauseWindowEvent(false));
 				}), "FirePauseWindowEventJob", false, 0
 			);
 		}

@@ -38,7 +38,7 @@ namespace rescueteam.ui.extra
             int maxLevel = LogicHelper.getFirstNotPassedLevel();
             // Forward paging needs a next file to exist and, outside debug mode, the first
             // unpassed level to reach that next file's "AllowedFromLevel" setting.
-            rightButton.setEnabled(index < TabSettings.getLastFbiFileIndex() && (GameContext.isDebugMode() || maxLevel >= TabSettings.getInt("fbiFile" + nextIndex + "AllowedFromLevel")));
+            rightButton.setEnabled(index < TabSettings.getLastFbiFileIndex() && (GameContext.isDebugMode() || maxLevel >= TabSettings.getIntConstant("fbiFile" + nextIndex + "AllowedFromLevel")));
 
             rightButton.addListener((b) =>
             {

@@ -42,20 +42,20 @@ namespace rescueteam.ui.extra
             if (levelNumber > GameContext.getLevelsCount())
             {
                 setTextAsIs("levelGuideLabel", GameServices.localization.translate("%extra_level_guide_label%").Replace("{}", (levelNumber - GameContext.getLevelsCount()).ToString()));
-                setText("secondTitleText", string.Format(GameServices.localization.translateStr(Str.create("%level_number%")), levelNumber - GameContext.getLevelsCount()));
+                setText("secondTitleText", string.Format(GameServices.localization.translate("%level_number%"), levelNumber - GameContext.getLevelsCount()));
             }
             else
             {
                 setTextAsIs("levelGuideLabel", GameServices.localization.translate("%level_guide_label%").Replace("{}", levelNumber.ToString()));
-                setText("secondTitleText", string.Format(GameServices.localization.translateStr(Str.create("%level_number%")), levelNumber));
+                setText("secondTitleText", string.Format(GameServices.localization.translate("%level_number%"), levelNumber));
             }
 
 
             setupNavigationButtons(levelNumber);
 
 
-            Str currentUserID = GameServices.getCurrentUserId();
-            int starsAmount = GameServices.preferences.getInt(currentUserID + "_STARS_LEVEL_" + levelNumber);
+            Str currentUserID = GameServices.getPlayerName();
+            int starsAmount = GameServices.Profiles.getInt(currentUserID + "_STARS_LEVEL_" + levelNumber);
 
             // Exactly three star slots exist; a stored count above 3 shows all three, and zero or
             // a missing value shows none.
@@ -86,7 +86,7 @@ namespace rescueteam.ui.extra
                     timeAmount3StarsMilliseconds = levelData.ThreeStarsLevelTime * 1000;
 
                     // The newbie user gets extra bonus time added to the three-star target.
-                    if (GameServices.getCurrentUserId() == RescueTeamStrings.str_newbie)
+                    if (GameServices.getCurrentGameplayMode() == RescueTeamStrings.str_newbie)
                         timeAmount3StarsMilliseconds += TabSettings.getNewbieBonusTime();
                 }
 
@@ -94,7 +94,7 @@ namespace rescueteam.ui.extra
 
                 // A missing best time reads as whatever getInt returns for an absent key, and is
                 // formatted the same way.
-                int yourTimeAmountMilliseconds = GameServices.preferences.getInt(currentUserID + "_BEST_TIME_LEVEL_" + levelNumber);
+                int yourTimeAmountMilliseconds = GameServices.Profiles.getInt(currentUserID + "_BEST_TIME_LEVEL_" + levelNumber);
                                 
                 setTextAsIs("yourTime", StringUtils.millisecondsToMMSSTimeString(yourTimeAmountMilliseconds));
             }
@@ -152,7 +152,7 @@ namespace rescueteam.ui.extra
 
                 LevelData levelData = gameDataModel.getLevelData(levelNumber);
 
-                List<CalcVarBase> resourceVariables = GameServices.variables.getVariables(SystemStrings.str_resource);
+                List<CalcVarBase> resourceVariables = GameServices.Variables.getVariables(SystemStrings.str_resource);
 
                 for (int j = 0; j < resourceVariables.Count; j++)
                 {
@@ -237,9 +237,9 @@ namespace rescueteam.ui.extra
         {
             if (isOnLevel)
             {
-                return GameServices.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.createWindowTween);
+                return GameServices.Windows.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuideOnLevel, WindowType.System, TweenFactory.createWindowTween);
             }
-            return GameServices.windowManager.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.createWindowTween);
+            return GameServices.Windows.openWindowWithFog<LevelGuideWindow>(str_DataWindows_ExtraBoxLevelGuide, WindowType.System, TweenFactory.createWindowTween);
         }
 
         protected override void setBackButtonPosition()

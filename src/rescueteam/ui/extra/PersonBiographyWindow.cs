@@ -54,11 +54,11 @@ namespace rescueteam.ui.extra
             container.setParameters(1, 0, 0.1f, 0.1f);
 
             String text3 = GameServices.localization.translate("%biographyPerson" + index + "TextBlock3%");
-            String text5 = GameServices.localization.translate("%biographyPerson" + index + "TextBlock5%");
+            String text5Block = GameServices.localization.translate("%biographyPerson" + index + "TextBlock5%");
 
             // Only text blocks 3 and 5 feed the height estimate, e.g. 300 characters give 18 + 300
             // * 0.004 = 19.2 outside the Korean locale and 20 + 300 * 0.02 = 26 in it.
-            int textSize = text3.Length + text5.Length;
+            int textSize = text3.Length + text5Block.Length;
 
             if (GameContext.getLocaleKey() == SystemStrings.str_koLocaleKey)
                 container.setItemHeight(20 + textSize * 0.02f);
@@ -73,9 +73,9 @@ namespace rescueteam.ui.extra
                 topIconMesh.setMesh(Str.create("headerprofile" + index));
                 correctStencilMask(topIconMesh.myMeshAnimator);
 
-                ((BaseObject)item).setText("friendsCountText", TabSettings.getInt("biographyFriends" + index) + "");
-                ((BaseObject)item).setText("followersCountText", TabSettings.getInt("biographyFollowers" + index) + "");
-                ((BaseObject)item).setText("groupsCountText", TabSettings.getInt("biographyGroups" + index) + "");
+                ((BaseObject)item).setText("friendsCountText", TabSettings.getIntConstant("biographyFriends" + index) + "");
+                ((BaseObject)item).setText("followersCountText", TabSettings.getIntConstant("biographyFollowers" + index) + "");
+                ((BaseObject)item).setText("groupsCountText", TabSettings.getIntConstant("biographyGroups" + index) + "");
 
                 MeshAnimatorObject secondIconMesh = item.getChildByName<MeshAnimatorObject>("secondIcon");
                 secondIconMesh.setMesh(Str.create("extrarprofileint" + index));
@@ -107,15 +107,15 @@ namespace rescueteam.ui.extra
                 text2.transform.localPosition = TransformHelper.TransformHelper3(text2Pos, -text3TextMesh.getTextHeight() - descrIndent);
 
                 MeshAnimatorObject achieveIcon0 = item.getChildByName<MeshAnimatorObject>("achieveIcon0");
-                achieveIcon0.setMesh(TabSettings.getStr("biographyAchieveIcon0_" + index));
+                achieveIcon0.setMesh(TabSettings.getStrConstant("biographyAchieveIcon0_" + index));
                 correctStencilMask(achieveIcon0.myMeshAnimator);
 
                 MeshAnimatorObject achieveIcon1 = item.getChildByName<MeshAnimatorObject>("achieveIcon1");
-                achieveIcon1.setMesh(TabSettings.getStr("biographyAchieveIcon1_" + index));
+                achieveIcon1.setMesh(TabSettings.getStrConstant("biographyAchieveIcon1_" + index));
                 correctStencilMask(achieveIcon1.myMeshAnimator);
 
                 MeshAnimatorObject achieveIcon2 = item.getChildByName<MeshAnimatorObject>("achieveIcon2");
-                achieveIcon2.setMesh(TabSettings.getStr("biographyAchieveIcon2_" + index));
+                achieveIcon2.setMesh(TabSettings.getStrConstant("biographyAchieveIcon2_" + index));
                 correctStencilMask(achieveIcon2.myMeshAnimator);
 
                 ((BaseObject)item).setText("title3", "%biographyPerson" + index + "Title3%");
@@ -158,7 +158,7 @@ namespace rescueteam.ui.extra
                 text5.transform.localPosition = TransformHelper.TransformHelper3(text5Pos, -text4.getTextHeight() - descrIndent);
 
                 TextObjectTMP text6TextMesh = item.getChildByName<TextObjectTMP>("textBlock5");
-                text6TextMesh.setText(text5);
+                text6TextMesh.setText(text5Block);
 
                 TextObjectTMP text7TextMesh = item.getChildByName<TextObjectTMP>("textBlock6");
                 Vector3 text7Pos = text7TextMesh.transform.localPosition;

@@ -1,0 +1,9 @@
+namespace FontStyles
+{
+    public static partial class ProgressbarSkinEnum
+    {
+        public enum ProgressbarSkin
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using ni.core;
+
+namespace rescueteam
+{
+    public class RescueTeamGameDataModel : DataModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using ni.ui;
+namespace rescueteam.ui
+{
+    public class LevelWinPopup : UIWindowBase
+    {
+        public void initialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using ni.ui;
+namespace rescueteam.ui
+{
+    public class RescueTeamChangePlayerWindow : UIWindowBase
+    {
+    }
+}

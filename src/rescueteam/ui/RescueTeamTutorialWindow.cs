@@ -1,0 +1,7 @@
+using ni.game.tutorial;
+namespace rescueteam.ui
+{
+    public class RescueTeamTutorialWindow : BaseTutorialWindow
+    {
+    }
+}
