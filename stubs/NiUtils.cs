@@ -520,7 +520,7 @@ namespace ni.manuscript.expressions.functions
             createMessageBox();
             float x = arguments.Count > 1 ? ni.utils.math.TypeConvert.asFloat(arguments[1]) : 0;
             float y = arguments.Count > 2 ? ni.utils.math.TypeConvert.asFloat(arguments[2]) : 0;
-            myMessageWindow.setTutorial(GameServices.localization.translate(arguments.Count > 0 ? arguments[0] : ""), new Vector2(x, y));
+            myMessageWindow.setTutorial(GameServices.localization.translate(arguments.Count > 0 ? arguments[0].Trim('"') : ""), new Vector2(x, y));
             GameServices.Windows.addWindow(myMessageWindow, ni.ui.WindowType.Tooltip);
             myMessageWindow.setup(null);
         }
