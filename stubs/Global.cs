@@ -65,6 +65,7 @@ public static class GameServices
         Errors = new ErrorManager();
         localization = new Localization();
         myPersistentObjects.Clear();
+        ni.game.based.TweenManager.clear();
         myEnums.Clear();
         myGameplayMode = 0;
         LevelObject.setLevelObject(null);

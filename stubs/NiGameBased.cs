@@ -500,6 +500,7 @@ namespace ni.game.based
         }
 
         public static void unregisterTween(Tween tween) { myTweens.Remove(tween); }
+        internal static void clear() { myTweens.Clear(); }
 
         public static void startTween(Tween tween)
         {
