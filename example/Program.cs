@@ -72,6 +72,7 @@ while ((line = Console.ReadLine()) != null)
             break;
         case "resize":
             ni.camera.CameraUtils.setScreenSize(int.Parse(argument), int.Parse(words[2]));
+            GameServices.advance(20);
             GameServices.Events.fireEvent(new ChangeResolutionEvent());
             GameServices.Events.fireEvent(new ScreenSizeChangedEvent());
             GameServices.Events.fireEvent(new ResolutionAdjustedEvent());
@@ -126,7 +127,8 @@ void printScreen()
         Console.WriteLine("  entity " + entity.name + ": role " + EntityUtils.getRole(entity)
             + (speed.speedProvider != null ? ", speed " + speed.speedProvider() : "")
             + (work.jobSpeedProvider != null ? ", job speed " + work.jobSpeedProvider() : "")
-            + (parts.Length > 0 ? ", parts " + parts : ""));
+            + (parts.Length > 0 ? ", parts " + parts : "")
+            + ", circles " + entity.mesh.getChildren().Count(child => child.name.StartsWith("circle_")));
     }
 }
 

@@ -66,6 +66,7 @@ public static class GameServices
         localization = new Localization();
         myPersistentObjects.Clear();
         ni.game.based.TweenManager.clear();
+        ni.camera.CameraUtils.setScreenSize(1920, 1080);
         myEnums.Clear();
         myGameplayMode = 0;
         LevelObject.setLevelObject(null);

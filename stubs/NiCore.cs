@@ -180,7 +180,6 @@ namespace ni.core
         protected virtual void onStartEndProcess() { }
         public virtual Type getTutorialWindowClass() { return typeof(ni.game.tutorial.BaseTutorialWindow); }
         protected virtual Type getLevelType() { return typeof(LevelObject); }
-        public Type getLevelObjectType() { return getLevelType(); }
         public virtual void addGlobalResource() { }
         public virtual void onSetupEnumerations() { }
         protected virtual void onChangePlayerHandler(ChangePlayerEvent evt) { }

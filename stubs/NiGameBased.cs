@@ -380,8 +380,6 @@ namespace ni.game.based
             }
         }
 
-        public List<RunnerJob> getJobs() { return myJobs; }
-
         /// <summary>Runs every job due by now, earliest first, including those the callbacks add.</summary>
         public void update(long now)
         {

@@ -22,7 +22,6 @@ namespace a
         public static bool isPaused() { return myPaused; }
         public static void setPaused(bool paused) { myPaused = paused; }
         public static void setPauseWindowOpened(bool opened) { myPauseWindowOpened = opened; }
-        public static bool isPauseWindowOpened() { return myPauseWindowOpened; }
     }
 }
 

@@ -208,22 +208,20 @@ namespace ni.ui
             return fog;
         }
 
-        /// <summary>Open, active windows, top first.</summary>
+        /// <summary>Open, active windows, top first; a window placed inside another object shows with it.</summary>
         public List<UIWindowBaseObject> getOpenWindows()
         {
             myWindows.RemoveAll(window => window.isDestroyed());
             List<UIWindowBaseObject> list = new List<UIWindowBaseObject>();
             for (int i = myWindows.Count - 1; i >= 0; i--)
             {
-                if (myWindows[i].isActive())
+                if (myWindows[i].isActive() && myWindows[i].getParent() == null)
                 {
                     list.Add(myWindows[i]);
                 }
             }
             return list;
         }
-
-        public WindowType getWindowType(UIWindowBaseObject window) { return myTypes[window]; }
 
         /// <summary>The level takes events while no modal window is open.</summary>
         public bool isWindowAccessibleForEvents(BaseObject obj)

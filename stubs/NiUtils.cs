@@ -451,6 +451,7 @@ namespace ni.camera
         public static void setScreenSize(int width, int height)
         {
             myAspect = (float)width / height;
+            myHalfHeight = 5.4f;
         }
 
         public static float getMaxY() { return myHalfHeight; }
@@ -512,7 +513,7 @@ namespace ni.manuscript.expressions.functions
 
         protected virtual void createMessageBox()
         {
-            myMessageWindow = BaseObject.createObject<BaseTutorialWindow>();
+            myMessageWindow = (BaseTutorialWindow)BaseObject.createObject(GameServices.getGame().getTutorialWindowClass());
         }
 
         public void execute(List<string> arguments)

@@ -17,6 +17,7 @@ namespace RescueTeam.Tests
             Assert.Equal("Anna", menu.getChildByName<TextObjectTMP>("UserNameText").getText());
             Assert.Equal(new[] { "cursor0_idle0" }, GameServices.Cursors.frames);
             Assert.Equal(9, GameServices.getEnumValues("TextAlignmentEnum").Count);
+            Assert.Equal("newbie", GameServices.getCurrentGameplayMode().String);
         }
 
         [Fact]
@@ -39,6 +40,9 @@ namespace RescueTeam.Tests
             TestGame.start(null, "collectorEdition", true);
 
             Assert.Equal("mainMenuCollector", TestGame.top<MainMenuWindow>().name);
+            TestGame.action("PLAY_LEVEL_1");
+            TestGame.action("PAUSE_GAME");
+            Assert.Equal("PauseGameBoxCollector", TestGame.top<UIWindowBase>().name);
         }
 
         [Fact]
