@@ -466,8 +466,7 @@ namespace ni.camera
         /// <summary>Keeps the view height at value for aspects from 4:3 to 21:9; past 21:9 the height shrinks so the width stays.</summary>
         public static void adjustBetween_21x9_And_4x3(Camera camera, float value)
         {
-            float aspect = Math.Clamp(myAspect, 4f / 3f, 21f / 9f);
-            camera.orthographicSize = value * aspect / myAspect * (myAspect > 21f / 9f ? 1 : myAspect / aspect);
+            camera.orthographicSize = myAspect > 21f / 9f ? value * (21f / 9f) / myAspect : value;
             myHalfHeight = camera.orthographicSize;
         }
 
