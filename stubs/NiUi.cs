@@ -291,7 +291,7 @@ namespace ni.ui
             return null;
         }
 
-        /// <summary>Closes every window that is not registered as persistent.</summary>
+        /// <summary>Closes every window that is not registered as persistent and hides the persistent ones, kept for reuse.</summary>
         public void closeAll()
         {
             foreach (UIWindowBaseObject window in myWindows.ToArray())
@@ -300,6 +300,10 @@ namespace ni.ui
                 {
                     window.destroy();
                     myWindows.Remove(window);
+                }
+                else if (window.isActive() && window is UIWindowBase shown)
+                {
+                    shown.hideNow();
                 }
             }
         }

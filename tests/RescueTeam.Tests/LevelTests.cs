@@ -49,6 +49,7 @@ namespace RescueTeam.Tests
         public void continueUnpausesTheLevelAndEscapeWaitsForIt()
         {
             RescueTeamBootManager game = TestGame.start();
+            TestGame.action("GOTO_MAP");
             TestGame.action("PLAY_LEVEL_1");
             GameServices.advance(200);
             Assert.False(game.openPauseMenu());
@@ -64,6 +65,12 @@ namespace RescueTeam.Tests
             TestGame.click("ContinueButton");
             Assert.False(a.GamePauseState.isPaused());
             Assert.IsType<LevelMainUIWindow>(TestGame.top<UIWindowBaseObject>());
+
+            TestGame.action("PAUSE_GAME");
+            TestGame.click("MapButton");
+            TestGame.click("ActionButton");
+            GameServices.advance(100);
+            Assert.Equal("map", Assert.Single(GameServices.Windows.getOpenWindows()).name);
         }
 
         static LevelWinPopup complete(int afterMs)
