@@ -89,6 +89,7 @@ while ((line = Console.ReadLine()) != null)
     }
     GameServices.advance(20);
 }
+game.OnApplicationQuit();
 
 BaseObject find(string name)
 {

@@ -169,6 +169,9 @@ namespace ni.core
             }
         }
 
+        /// <summary>Unity's application-quit message: the profile is written.</summary>
+        public void OnApplicationQuit() { GameServices.Profiles.save(false); }
+
         public DataModel getGameDataModel() { return myDataModel; }
 
         protected virtual void onProcessDataModel(DataModel model) { }
