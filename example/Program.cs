@@ -107,8 +107,14 @@ void printScreen()
 {
     foreach (UIWindowBaseObject window in GameServices.Windows.getOpenWindows())
     {
-        Console.WriteLine("window " + window.name + " (" + window.GetType().Name + ")");
+        Console.WriteLine("window " + window.name + " (" + window.GetType().Name + ")" + place(window));
         printChildren(window, "  ");
+    }
+    foreach (BaseObject registered in GameServices.getRegisteredObjects().Where(obj => obj.isActive() && obj is not UIWindowBaseObject))
+    {
+        string title = registered is MapInfoPopup popup ? " \"" + popup.title + "\"" : "";
+        Console.WriteLine("object " + registered.name + " (" + registered.GetType().Name + ")" + title + place(registered));
+        printChildren(registered, "  ");
     }
     LevelObject level = LevelObject.getLevelObject();
     if (level == null)
@@ -144,7 +150,15 @@ void printChildren(BaseObject parent, string indent)
         string text = child is TextObjectTMP textObject ? " \"" + textObject.getText() + "\"" : "";
         string mesh = child is MeshAnimatorObject meshObject && meshObject.getMesh() != null ? " mesh " + meshObject.getMesh() : "";
         string state = (child.isActive() ? "" : " inactive") + (child is NIButtonMesh button && !button.isEnabled() ? " disabled" : "");
-        Console.WriteLine(indent + child.name + text + mesh + state);
+        Console.WriteLine(indent + child.name + text + mesh + place(child) + state);
         printChildren(child, indent + "  ");
     }
+}
+
+string place(BaseObject obj)
+{
+    UnityEngine.Vector3 at = obj.transform.localPosition;
+    float scaleX = obj.transform.localScale.x;
+    return (at.x != 0 || at.y != 0 ? " at " + Math.Round(at.x, 2) + " " + Math.Round(at.y, 2) : "")
+        + (scaleX != 1 ? " scale " + Math.Round(scaleX, 2) : "");
 }

@@ -125,6 +125,7 @@ public static class GameServices
     public static void registerPersistentObject(BaseObject obj) { myPersistentObjects.Add(obj); }
     public static void addObject(BaseObject obj) { myPersistentObjects.Add(obj); }
     public static bool isPersistentObject(BaseObject obj) { return myPersistentObjects.Contains(obj); }
+    public static IEnumerable<BaseObject> getRegisteredObjects() { return myPersistentObjects; }
 
     public static void registerDifficultyMode(int index, Str name, bool flag1, bool flag2) { myDifficultyModes[index] = name; }
     public static void setCurrentGameplayMode(int index) { myGameplayMode = index; }
