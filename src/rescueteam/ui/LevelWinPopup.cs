@@ -9,13 +9,6 @@ namespace rescueteam.ui
     /// </summary>
     public class LevelWinPopup : UIWindowBase
     {
-        protected override void onCreated()
-        {
-            base.onCreated();
-            // Whichever button left the level, the popup goes with it.
-            GameServices.Events.registerListener<LevelUnLoadedEvent>(evt => hideNow());
-        }
-
         public void initialize()
         {
             int stars = GameServices.Variables.getVariableValueAsInt(SystemStrings.str_lastLevelStars);
