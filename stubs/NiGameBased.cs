@@ -18,8 +18,8 @@ namespace ni.game.based
     {
         public bool localRotation;
         public float rotation;
-        public float rotationWithoutRebuilding_x;
-        public float rotationWithoutRebuilding_y;
+        public float positionWithoutRebuilding_x;
+        public float positionWithoutRebuilding_y;
         public void setRotationWithoutRebuilding(float angle) { rotation = angle; }
     }
 

@@ -31,7 +31,10 @@ namespace RescueTeam.Tests
             MeshAnimatorObject avatar = box.getChildByName<MeshAnimatorObject>("TooltipMainWindow");
             FaceTutorialPopup popup = avatar.getChildByName<FaceTutorialPopup>("FaceTutorialPopup");
             Assert.Equal("gamemapava0", avatar.getMesh().String);
-            Assert.Equal("Click the house to repair it.", popup.getChildByName<TextObjectTMP>("Text").getText());
+            TextObjectTMP text = popup.getChildByName<TextObjectTMP>("Text");
+            Assert.Equal("Click the house to repair it.", text.getText());
+            // The transform data copy keeps the text's place (not a rotation), so a rebuild leaves it there.
+            Assert.Equal(new[] { text.transform.localPosition.x, text.transform.localPosition.y, 0f }, new[] { text.TransformDataComponent.positionWithoutRebuilding_x, text.TransformDataComponent.positionWithoutRebuilding_y, text.TransformDataComponent.rotation });
             Assert.Equal(new[] { 2.9f, 1.7f, 10f, 1f }, new[] { popup.getSize().x, popup.transform.localPosition.y, popup.transform.localRotation.eulerZ, popup.rendererHolder.getAlpha() });
             Assert.Equal(new[] { 0.41f, 0.48f }, new[] { box.transform.position.x, box.transform.position.y });
         }

@@ -54,12 +54,12 @@ namespace rescueteam.ui
             var posX = myMultilineBack.getWindowWidth() / 2;
             // The transform data copy is set too, so a rebuild keeps the same position.
             myText.transform.localPosition = TransformHelper.setX(myText.transform.localPosition, posX);
-            myText.TransformDataComponent.rotationWithoutRebuilding_x = posX;
+            myText.TransformDataComponent.positionWithoutRebuilding_x = posX;
 
             // Text sits at the vertical middle, moved up by 0.22.
             var posY = -myMultilineBack.getWindowHeight() / 2 + 0.22f;
             myText.transform.localPosition = TransformHelper.setY(myText.transform.localPosition, posY);
-            myText.TransformDataComponent.rotationWithoutRebuilding_y = posY;
+            myText.TransformDataComponent.positionWithoutRebuilding_y = posY;
         }
     }
 }
