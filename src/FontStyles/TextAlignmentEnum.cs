@@ -65,17 +65,15 @@ namespace FontStyles
         /// </summary>
         public static void Register()
         {
-            // The category string repeats TextAlignmentEnumName's value; changing one without the
-            // other files the names under a different category.
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Left");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Justified");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Bottom");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Top");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "TopLeft");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Right");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "Center");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "MiddleJustified");
-            GameServices.RegisterEnumValue("TextAlignmentEnum", "MiddleLeft");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Left");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Justified");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Bottom");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Top");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "TopLeft");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Right");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "Center");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "MiddleJustified");
+            GameServices.RegisterEnumValue(TextAlignmentEnumName, "MiddleLeft");
         }
 
         /// <summary>
