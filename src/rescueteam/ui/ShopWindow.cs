@@ -10,7 +10,6 @@ using ni.game.achievements;
 using ni.events;
 using ni.ui.windows;
 using ni.camera;
-using System.Collections.Generic;
 using ni.utils.math;
 using ni.utils.str;
 using ni.game.based.text;
@@ -191,60 +190,60 @@ namespace rescueteam.ui {
 		}
 		
 		private void setupItemSlots() {
-			string gameplayMode = GameServices.getPlayerName().String;
-			int totalCoins = GameServices.Profiles.getInt(gameplayMode + "_SHOP_POINTS");
+			string playerName = GameServices.getPlayerName().String;
+			int totalCoins = GameServices.Profiles.getInt(playerName + "_SHOP_POINTS");
 			
 			// Every category holds 4 items, so an offset of 0 or 1 stays within range for the 3
 			// slots.
-			List<ShopItemInfo> newlist = myShopItemsByCategory[myPageNumber];
+			List<ShopItemInfo> categoryItems = myShopItemsByCategory[myPageNumber];
 			
 			for (int i = 0; i < SHOPITEMSLOTCOUNT; i++) {
-				ShopItemSlot texts = myItemSlots[i];
-				ShopItemInfo item = newlist[i+myItemOffset];
+				ShopItemSlot slot = myItemSlots[i];
+				ShopItemInfo item = categoryItems[i+myItemOffset];
 			
-				texts.myNameText.setText(item.myTitle.String);
+				slot.myNameText.setText(item.myTitle.String);
 				
 				// check if item is purchased
 				bool purchased = RescueTeamLogicHelper.isShopItemPurchased(item.myNumber);
 				
-				texts.myIcon.setMesh(item.myIcon);
+				slot.myIcon.setMesh(item.myIcon);
 				if (purchased) {
-					texts.myIcon.myMeshAnimator.rendererHolder.setAlpha(1);
+					slot.myIcon.myMeshAnimator.rendererHolder.setAlpha(1);
 				} else {
-					texts.myIcon.myMeshAnimator.rendererHolder.setAlpha(0.3f);
+					slot.myIcon.myMeshAnimator.rendererHolder.setAlpha(0.3f);
 				}
-				texts.myIcon.myMeshAnimator.rendererHolder.updateShader();
+				slot.myIcon.myMeshAnimator.rendererHolder.updateShader();
 				
 				// visual text stuff
 				int itemCost = getItemCost(item.myNumber);
-				texts.myCostText.setTextAsIs(itemCost+"");
-				texts.myDescText.setText(item.myDesc.String);
+				slot.myCostText.setTextAsIs(itemCost+"");
+				slot.myDescText.setText(item.myDesc.String);
 
 				if (purchased) {
-					texts.myPurchaseButton.setActive(false);
-					texts.myPurchasedText.setActive(true);
+					slot.myPurchaseButton.setActive(false);
+					slot.myPurchasedText.setActive(true);
 				} else {
-					texts.myPurchaseButton.setActive(true);
-					texts.myPurchasedText.setActive(false);
+					slot.myPurchaseButton.setActive(true);
+					slot.myPurchasedText.setActive(false);
 					
 					// totalCoins is read once per setup. The handler subtracts from its captured
 					// copy, then rebuilds the slots from the saved value.
 					if (totalCoins >= itemCost) {
-						texts.myPurchaseButton.setEnabled(true);
-						texts.myPurchaseButton.getChildByName<TextObjectTMP>("Text").setAlpha(1f);
+						slot.myPurchaseButton.setEnabled(true);
+						slot.myPurchaseButton.getChildByName<TextObjectTMP>("Text").setAlpha(1f);
 						// Listeners are cleared first because setupItemSlots runs again on every
 						// page change and purchase, and would otherwise stack handlers.
-						texts.myPurchaseButton.removeAllListeners();
+						slot.myPurchaseButton.removeAllListeners();
 						
-						texts.myPurchaseButton.addListener((btn)=>{
+						slot.myPurchaseButton.addListener((btn)=>{
 							GameServices.Sounds.playSound("achiev_recieved", false, 8);
 							animateCoinText(totalCoins, totalCoins - itemCost);
 							totalCoins = totalCoins - itemCost;
-							GameServices.Profiles.setValue(gameplayMode + "_SHOP_POINTS", totalCoins);
+							GameServices.Profiles.setValue(playerName + "_SHOP_POINTS", totalCoins);
 							
 							// The purchase flag and the points are saved under keys prefixed with
 							// the player's name, the keys that completeLevel writes.
-							GameServices.Profiles.setValue(gameplayMode + "_SHOP_ITEM_PURCHASED_" + item.myNumber, true);
+							GameServices.Profiles.setValue(playerName + "_SHOP_ITEM_PURCHASED_" + item.myNumber, true);
 							ShopManager.getShopItem(myShopItemsNames[item.myNumber]).applyModifiers();
 							// The flush happens after the modifiers are applied, so the flag,
 							// points and effects are written together.
@@ -254,8 +253,8 @@ namespace rescueteam.ui {
 							setupItemSlots();
 						});
 					} else {
-						texts.myPurchaseButton.setEnabled(false);
-						texts.myPurchaseButton.getChildByName<TextObjectTMP>("Text").setAlpha(0.6f);
+						slot.myPurchaseButton.setEnabled(false);
+						slot.myPurchaseButton.getChildByName<TextObjectTMP>("Text").setAlpha(0.6f);
 					}
 				}
 			}
@@ -332,37 +331,37 @@ namespace rescueteam.ui {
 		static ShopWindow() {
 			myShopItemsByCategory = new List<List<ShopItemInfo>>();
 			
-			List<ShopItemInfo> newlist1 = new List<ShopItemInfo>();
-			List<ShopItemInfo> newlist2 = new List<ShopItemInfo>();
-			List<ShopItemInfo> newlist3 = new List<ShopItemInfo>();
-			List<ShopItemInfo> newlist4 = new List<ShopItemInfo>();
+			List<ShopItemInfo> category1 = new List<ShopItemInfo>();
+			List<ShopItemInfo> category2 = new List<ShopItemInfo>();
+			List<ShopItemInfo> category3 = new List<ShopItemInfo>();
+			List<ShopItemInfo> category4 = new List<ShopItemInfo>();
 			
-			myShopItemsByCategory.Add(newlist1);
-			myShopItemsByCategory.Add(newlist2);
-			myShopItemsByCategory.Add(newlist3);
-			myShopItemsByCategory.Add(newlist4);
+			myShopItemsByCategory.Add(category1);
+			myShopItemsByCategory.Add(category2);
+			myShopItemsByCategory.Add(category3);
+			myShopItemsByCategory.Add(category4);
 			
 			// для того, чтобы не создавать единичных инстансов, можно юзать конструктор пониже, 
 			// который только номер и принимает, там уже берутся шаблоны, но можно и описывать вручную             
-			newlist1.Add(new ShopItemInfo(0));
-			newlist1.Add(new ShopItemInfo(1));
-			newlist1.Add(new ShopItemInfo(2));
-			newlist1.Add(new ShopItemInfo(12, Str.create("scienceico13")));
+			category1.Add(new ShopItemInfo(0));
+			category1.Add(new ShopItemInfo(1));
+			category1.Add(new ShopItemInfo(2));
+			category1.Add(new ShopItemInfo(12, Str.create("scienceico13")));
 
-			newlist2.Add(new ShopItemInfo(3));
-			newlist2.Add(new ShopItemInfo(4));
-			newlist2.Add(new ShopItemInfo(5));
-			newlist2.Add(new ShopItemInfo(13, Str.create("scienceico14")));
+			category2.Add(new ShopItemInfo(3));
+			category2.Add(new ShopItemInfo(4));
+			category2.Add(new ShopItemInfo(5));
+			category2.Add(new ShopItemInfo(13, Str.create("scienceico14")));
 
-			newlist3.Add(new ShopItemInfo(6));
-			newlist3.Add(new ShopItemInfo(7));
-			newlist3.Add(new ShopItemInfo(8));
-			newlist3.Add(new ShopItemInfo(14, Str.create("scienceico12")));
+			category3.Add(new ShopItemInfo(6));
+			category3.Add(new ShopItemInfo(7));
+			category3.Add(new ShopItemInfo(8));
+			category3.Add(new ShopItemInfo(14, Str.create("scienceico12")));
 
-			newlist4.Add(new ShopItemInfo(9));
-			newlist4.Add(new ShopItemInfo(10));
-			newlist4.Add(new ShopItemInfo(11));
-			newlist4.Add(new ShopItemInfo(15));
+			category4.Add(new ShopItemInfo(9));
+			category4.Add(new ShopItemInfo(10));
+			category4.Add(new ShopItemInfo(11));
+			category4.Add(new ShopItemInfo(15));
 		}
 	}
 }
