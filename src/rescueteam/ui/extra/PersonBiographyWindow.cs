@@ -53,12 +53,12 @@ namespace rescueteam.ui.extra
             container.setGridItemTemplate("Data/Windows/ExtraBoxPersonBiographyItem");
             container.setParameters(1, 0, 0.1f, 0.1f);
 
-            String text3 = GameServices.localization.translate("%biographyPerson" + index + "TextBlock3%");
-            String text5Block = GameServices.localization.translate("%biographyPerson" + index + "TextBlock5%");
+            String textBlock3Text = GameServices.localization.translate("%biographyPerson" + index + "TextBlock3%");
+            String textBlock5Text = GameServices.localization.translate("%biographyPerson" + index + "TextBlock5%");
 
             // Only text blocks 3 and 5 feed the height estimate, e.g. 300 characters give 18 + 300
             // * 0.004 = 19.2 outside the Korean locale and 20 + 300 * 0.02 = 26 in it.
-            int textSize = text3.Length + text5Block.Length;
+            int textSize = textBlock3Text.Length + textBlock5Text.Length;
 
             if (GameContext.getLocaleKey() == SystemStrings.str_koLocaleKey)
                 container.setItemHeight(20 + textSize * 0.02f);
@@ -73,38 +73,38 @@ namespace rescueteam.ui.extra
                 topIconMesh.setMesh(Str.create("headerprofile" + index));
                 correctStencilMask(topIconMesh.myMeshAnimator);
 
-                ((BaseObject)item).setText("friendsCountText", TabSettings.getIntConstant("biographyFriends" + index) + "");
-                ((BaseObject)item).setText("followersCountText", TabSettings.getIntConstant("biographyFollowers" + index) + "");
-                ((BaseObject)item).setText("groupsCountText", TabSettings.getIntConstant("biographyGroups" + index) + "");
+                item.setText("friendsCountText", TabSettings.getIntConstant("biographyFriends" + index) + "");
+                item.setText("followersCountText", TabSettings.getIntConstant("biographyFollowers" + index) + "");
+                item.setText("groupsCountText", TabSettings.getIntConstant("biographyGroups" + index) + "");
 
                 MeshAnimatorObject secondIconMesh = item.getChildByName<MeshAnimatorObject>("secondIcon");
                 secondIconMesh.setMesh(Str.create("extrarprofileint" + index));
                 correctStencilMask(secondIconMesh.myMeshAnimator);
 
-                TextObjectTMP tb1 = item.getChildByName<TextObjectTMP>("textBlock1");
-                tb1.setText("%biographyPerson" + index + "TextBlock1%");
+                TextObjectTMP textBlock1 = item.getChildByName<TextObjectTMP>("textBlock1");
+                textBlock1.setText("%biographyPerson" + index + "TextBlock1%");
 
-                TextObjectTMP tb2 = item.getChildByName<TextObjectTMP>("textBlock2");
-                tb2.setText("%biographyPerson" + index + "TextBlock2%");
+                TextObjectTMP textBlock2 = item.getChildByName<TextObjectTMP>("textBlock2");
+                textBlock2.setText("%biographyPerson" + index + "TextBlock2%");
 
                 float descrIndent = 0.33f;
 
-                TextObjectTMP text1 = item.getChildByName<TextObjectTMP>("title1");
-                text1.setText("%biographyPerson" + index + "Title1%");
-                Vector3 text1Pos = text1.transform.localPosition;
+                TextObjectTMP title1 = item.getChildByName<TextObjectTMP>("title1");
+                title1.setText("%biographyPerson" + index + "Title1%");
+                Vector3 title1Pos = title1.transform.localPosition;
                 // Each section is pushed down by the height of the text above it plus the indent,
                 // so the order of these steps follows the vertical layout.
-                text1.transform.localPosition = TransformHelper.TransformHelper3(text1Pos, -Mathf.Max(tb1.getTextHeight(), tb2.getTextHeight()) - descrIndent);
+                title1.transform.localPosition = TransformHelper.TransformHelper3(title1Pos, -Mathf.Max(textBlock1.getTextHeight(), textBlock2.getTextHeight()) - descrIndent);
 
-                TextObjectTMP text3TextMesh = item.getChildByName<TextObjectTMP>("textBlock3");
-                text3TextMesh.setText(text3);
-                Vector3 text3Pos = text3TextMesh.transform.localPosition;
-                text3TextMesh.transform.localPosition = TransformHelper.TransformHelper3(text3Pos, -text1.getTextHeight() - descrIndent);
+                TextObjectTMP textBlock3 = item.getChildByName<TextObjectTMP>("textBlock3");
+                textBlock3.setText(textBlock3Text);
+                Vector3 textBlock3Pos = textBlock3.transform.localPosition;
+                textBlock3.transform.localPosition = TransformHelper.TransformHelper3(textBlock3Pos, -title1.getTextHeight() - descrIndent);
 
-                TextObjectTMP text2 = item.getChildByName<TextObjectTMP>("title2");
-                text2.setText("%biographyPerson" + index + "Title2%");
-                Vector3 text2Pos = text2.transform.localPosition;
-                text2.transform.localPosition = TransformHelper.TransformHelper3(text2Pos, -text3TextMesh.getTextHeight() - descrIndent);
+                TextObjectTMP title2 = item.getChildByName<TextObjectTMP>("title2");
+                title2.setText("%biographyPerson" + index + "Title2%");
+                Vector3 title2Pos = title2.transform.localPosition;
+                title2.transform.localPosition = TransformHelper.TransformHelper3(title2Pos, -textBlock3.getTextHeight() - descrIndent);
 
                 MeshAnimatorObject achieveIcon0 = item.getChildByName<MeshAnimatorObject>("achieveIcon0");
                 achieveIcon0.setMesh(TabSettings.getStrConstant("biographyAchieveIcon0_" + index));
@@ -118,65 +118,65 @@ namespace rescueteam.ui.extra
                 achieveIcon2.setMesh(TabSettings.getStrConstant("biographyAchieveIcon2_" + index));
                 correctStencilMask(achieveIcon2.myMeshAnimator);
 
-                ((BaseObject)item).setText("title3", "%biographyPerson" + index + "Title3%");
+                item.setText("title3", "%biographyPerson" + index + "Title3%");
 
-                TextObjectTMP text4 = item.getChildByName<TextObjectTMP>("textBlock4");
+                TextObjectTMP textBlock4 = item.getChildByName<TextObjectTMP>("textBlock4");
                 // Text block 4 marks star ratings as "{n}" at line starts; the part before the
                 // first brace has no rating, so the loop starts at 1.
-                string[] text4Blocks = GameServices.localization.translate("%biographyPerson" + index + "TextBlock4%").Split(new char[] { '{' });
+                string[] textBlock4Parts = GameServices.localization.translate("%biographyPerson" + index + "TextBlock4%").Split(new char[] { '{' });
 
                 DisplayObject starsHolder1 = item.getChildByName<DisplayObject>("starsHolder1");
 
-                for (int i = 1; i < text4Blocks.Length; i++)
+                for (int i = 1; i < textBlock4Parts.Length; i++)
                 {
-                    string text4Block = text4Blocks[i];
+                    string part = textBlock4Parts[i];
 
-                    int rbPosition = text4Block.IndexOf('}');
+                    int rbPosition = part.IndexOf('}');
                     // The brace and number are stripped from the text, and n stars are placed on
                     // row i-1, 0.31 apart and 0.33 between rows.
-                    int numberOfStars = NIMathUtils.ParseToInt(text4Block.Substring(0, rbPosition));
-                    text4Blocks[i] = text4Block.Substring(rbPosition + 1);
+                    int numberOfStars = NIMathUtils.ParseToInt(part.Substring(0, rbPosition));
+                    textBlock4Parts[i] = part.Substring(rbPosition + 1);
 
                     for (int j = 0; j < numberOfStars; j++)
                     {
-                        MeshAnimator starMessage = createStar();
+                        MeshAnimator star = createStar();
 
-                        starsHolder1.addChild(starMessage, new Vector3(j * 0.31f, -(i - 1) * 0.33f, 0), false);
+                        starsHolder1.addChild(star, new Vector3(j * 0.31f, -(i - 1) * 0.33f, 0), false);
                     }
                 }
 
-                text4.setText(string.Join("", text4Blocks));
+                textBlock4.setText(string.Join("", textBlock4Parts));
 
                 Vector3 holder1Pos = starsHolder1.transform.localPosition;
                 // Stars are placed just right of the widest text line, 0.5 units past its width.
-                starsHolder1.transform.localPosition = new Vector3(text4.getTextWidth() + 0.5f, holder1Pos.y, holder1Pos.z);
+                starsHolder1.transform.localPosition = new Vector3(textBlock4.getTextWidth() + 0.5f, holder1Pos.y, holder1Pos.z);
 
 
-                TextObjectTMP text5 = item.getChildByName<TextObjectTMP>("title4");
-                text5.setText("%biographyPerson" + index + "Title4%");
-                Vector3 text5Pos = text5.transform.localPosition;
-                text5.transform.localPosition = TransformHelper.TransformHelper3(text5Pos, -text4.getTextHeight() - descrIndent);
+                TextObjectTMP title4 = item.getChildByName<TextObjectTMP>("title4");
+                title4.setText("%biographyPerson" + index + "Title4%");
+                Vector3 title4Pos = title4.transform.localPosition;
+                title4.transform.localPosition = TransformHelper.TransformHelper3(title4Pos, -textBlock4.getTextHeight() - descrIndent);
 
-                TextObjectTMP text6TextMesh = item.getChildByName<TextObjectTMP>("textBlock5");
-                text6TextMesh.setText(text5Block);
+                TextObjectTMP textBlock5 = item.getChildByName<TextObjectTMP>("textBlock5");
+                textBlock5.setText(textBlock5Text);
 
-                TextObjectTMP text7TextMesh = item.getChildByName<TextObjectTMP>("textBlock6");
-                Vector3 text7Pos = text7TextMesh.transform.localPosition;
+                TextObjectTMP textBlock6 = item.getChildByName<TextObjectTMP>("textBlock6");
+                Vector3 textBlock6Pos = textBlock6.transform.localPosition;
                 // Block 6 is pushed down by block 5's height plus a fixed gap of 0.45.
-                text7TextMesh.transform.localPosition = TransformHelper.TransformHelper3(text7Pos, -text6TextMesh.getTextHeight() - 0.45f);
+                textBlock6.transform.localPosition = TransformHelper.TransformHelper3(textBlock6Pos, -textBlock5.getTextHeight() - 0.45f);
 
                 // Same "{n}" star syntax as block 4, rendered into the second holder.
-                string[] text7Blocks = GameServices.localization.translate("%biographyPerson" + index + "TextBlock6%").Split(new char[] { '{' });
+                string[] textBlock6Parts = GameServices.localization.translate("%biographyPerson" + index + "TextBlock6%").Split(new char[] { '{' });
 
                 DisplayObject starsHolder2 = item.getChildByName<DisplayObject>("starsHolder2");
 
-                for (int i = 1; i < text7Blocks.Length; i++)
+                for (int i = 1; i < textBlock6Parts.Length; i++)
                 {
-                    string text4Block = text7Blocks[i];
+                    string part = textBlock6Parts[i];
 
-                    int rbPosition = text4Block.IndexOf('}');
-                    int numberOfStars = NIMathUtils.ParseToInt(text4Block.Substring(0, rbPosition));
-                    text7Blocks[i] = text4Block.Substring(rbPosition + 1);
+                    int rbPosition = part.IndexOf('}');
+                    int numberOfStars = NIMathUtils.ParseToInt(part.Substring(0, rbPosition));
+                    textBlock6Parts[i] = part.Substring(rbPosition + 1);
 
                     for (int j = 0; j < numberOfStars; j++)
                     {
@@ -186,15 +186,15 @@ namespace rescueteam.ui.extra
                     }
                 }
 
-                text7TextMesh.setText(string.Join("", text7Blocks));
+                textBlock6.setText(string.Join("", textBlock6Parts));
 
                 Vector3 holder2Pos = starsHolder2.transform.localPosition;
-                starsHolder2.transform.localPosition = new Vector3(text7TextMesh.getTextWidth() + 0.5f, holder2Pos.y, holder2Pos.z);
+                starsHolder2.transform.localPosition = new Vector3(textBlock6.getTextWidth() + 0.5f, holder2Pos.y, holder2Pos.z);
 
-                TextObjectTMP text6 = item.getChildByName<TextObjectTMP>("title5");
-                text6.setText("%biographyPerson" + index + "Title5%");
-                Vector3 text6Pos = text6.transform.localPosition;
-                text6.transform.localPosition = TransformHelper.TransformHelper3(text6Pos, -text7TextMesh.getTextHeight() - 0.72f);
+                TextObjectTMP title5 = item.getChildByName<TextObjectTMP>("title5");
+                title5.setText("%biographyPerson" + index + "Title5%");
+                Vector3 title5Pos = title5.transform.localPosition;
+                title5.transform.localPosition = TransformHelper.TransformHelper3(title5Pos, -textBlock6.getTextHeight() - 0.72f);
             });
 
             slideArea.setWheelEnabled(true);
