@@ -64,7 +64,7 @@ namespace rescueteam.ui.extra
             {
                 BaseObject item = (BaseObject)control;
 
-                ((BaseObject)item).setText("descriptionText", textString);
+                item.setText("descriptionText", textString);
 
                 MeshAnimatorObject topIconMesh = item.getChildByName<MeshAnimatorObject>("topIcon");
                 if (topIconMesh != null)

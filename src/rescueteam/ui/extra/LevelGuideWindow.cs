@@ -54,8 +54,8 @@ namespace rescueteam.ui.extra
             setupNavigationButtons(levelNumber);
 
 
-            Str currentUserID = GameServices.getPlayerName();
-            int starsAmount = GameServices.Profiles.getInt(currentUserID + "_STARS_LEVEL_" + levelNumber);
+            Str playerName = GameServices.getPlayerName();
+            int starsAmount = GameServices.Profiles.getInt(playerName + "_STARS_LEVEL_" + levelNumber);
 
             // Exactly three star slots exist; a stored count above 3 shows all three, and zero or
             // a missing value shows none.
@@ -71,7 +71,7 @@ namespace rescueteam.ui.extra
                 // reused on later page turns.
                 if (myGameDataModel == null)
                 {
-                    myGameDataModel = (DataModel)GameServices.getGame().getGameDataModel();
+                    myGameDataModel = GameServices.getGame().getGameDataModel();
                     myGameDataModel.readStartData();
                 }
 
@@ -94,7 +94,7 @@ namespace rescueteam.ui.extra
 
                 // A missing best time reads as whatever getInt returns for an absent key, and is
                 // formatted the same way.
-                int yourTimeAmountMilliseconds = GameServices.Profiles.getInt(currentUserID + "_BEST_TIME_LEVEL_" + levelNumber);
+                int yourTimeAmountMilliseconds = GameServices.Profiles.getInt(playerName + "_BEST_TIME_LEVEL_" + levelNumber);
                                 
                 setTextAsIs("yourTime", StringUtils.millisecondsToMMSSTimeString(yourTimeAmountMilliseconds));
             }
@@ -102,13 +102,13 @@ namespace rescueteam.ui.extra
             {
                 // With time mode off, the four time labels are hidden; each is null-checked
                 // because a template may lack them.
-                TextObjectTMP bestTimeLabel = this.getChildByName<TextObjectTMP>("3starsTimeLabel");
-                if (bestTimeLabel != null)
-                    bestTimeLabel.setActive(false);
+                TextObjectTMP threeStarsTimeLabel = this.getChildByName<TextObjectTMP>("3starsTimeLabel");
+                if (threeStarsTimeLabel != null)
+                    threeStarsTimeLabel.setActive(false);
 
-                TextObjectTMP bestTimeText = this.getChildByName<TextObjectTMP>("3starsTime");
-                if (bestTimeText != null)
-                    bestTimeText.setActive(false);
+                TextObjectTMP threeStarsTimeText = this.getChildByName<TextObjectTMP>("3starsTime");
+                if (threeStarsTimeText != null)
+                    threeStarsTimeText.setActive(false);
 
                 TextObjectTMP yourTimeLabel = this.getChildByName<TextObjectTMP>("yourTimeLabel");
                 if (yourTimeLabel != null)
@@ -214,8 +214,7 @@ namespace rescueteam.ui.extra
                 leftButtonMesh.setEnabled(levelNumber > 1);
                 leftButtonMesh.addListener((b) =>
                 {
-                    int number = levelNumber - 1;
-                    setup(number);
+                    setup(levelNumber - 1);
                 });
 
                 // Forward paging stays inside regular plus extra levels and needs the next level
@@ -223,8 +222,7 @@ namespace rescueteam.ui.extra
                 rightButtonMesh.setEnabled(levelNumber < GameContext.getLevelsCount() + GameContext.getExtraLevelsCount() && (levelNumber < LogicHelper.getFirstNotPassedLevel() || GameContext.isDebugMode() && GameContext.isAllLevelsUnlocked()));
                 rightButtonMesh.addListener((b) =>
                 {
-                    int number = levelNumber + 1;
-                    setup(number);
+                    setup(levelNumber + 1);
                 });
                 
             }
