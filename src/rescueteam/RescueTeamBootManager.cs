@@ -311,12 +311,12 @@ namespace rescueteam
                 Collider topCollider = GameServices.Windows.getTopCollision().collider;
                 if (topCollider != null)
                 {
-                    BaseObject botCollidedObject = GameServices.Windows.getRegisteredCollider(topCollider);
-                    if (botCollidedObject != null)
+                    BaseObject collidedObject = GameServices.Windows.getRegisteredCollider(topCollider);
+                    if (collidedObject != null)
                     {
                         // This walks up to the outermost parent window. A click on anything that
                         // sits inside a window is not treated as the first gameplay click.
-                        UIWindowBaseObject topMostParent = botCollidedObject.getParentWindow();
+                        UIWindowBaseObject topMostParent = collidedObject.getParentWindow();
                         UIWindowBaseObject prevParent = null;
                         while (topMostParent != null)
                         {
@@ -1262,9 +1262,9 @@ namespace rescueteam
                 // starts paused, waiting for the first click.
                 if (myBriefingCompletedDelegate != null)
                 {
-                    JobCallback closure = myBriefingCompletedDelegate;
+                    JobCallback briefingCompleted = myBriefingCompletedDelegate;
                     myBriefingCompletedDelegate = null;
-                    closure();
+                    briefingCompleted();
                 }
                 else if (anEvent.levelObject != null)
                 {

@@ -94,18 +94,18 @@ namespace rescueteam.ui
                 }
             }
             
-            var statHan = getChildByName<MeshAnimatorObject>("ColbIcon");
-            if (statHan != null)
+            var colbIcon = getChildByName<MeshAnimatorObject>("ColbIcon");
+            if (colbIcon != null)
             {
                 // Full set uses work2, at least half uses work1, otherwise the default sequence
                 // stays. With 6 items, 3 found already gives work1 (integer 6 / 2 = 3).
                 if (fragmentsCount == TabSettings.getEvidenceCount())
                 {
-                    statHan.setSequence(SystemStrings.str_work2);
+                    colbIcon.setSequence(SystemStrings.str_work2);
                 }
                 else if (fragmentsCount >= TabSettings.getEvidenceCount() / 2)
                 {
-                    statHan.setSequence(SystemStrings.str_work1);
+                    colbIcon.setSequence(SystemStrings.str_work1);
                 }
             }
             

@@ -75,9 +75,8 @@ namespace rescueteam.ui {
 			if (myReplayButton != null) {
 				LevelObject level = LevelObject.getLevelObject();
 				if (level != null) {
-					int num = level.getLevelNum();
 					// Replay is allowed only for level numbers of 1 or more.
-					myReplayButton.setEnabled(num >= 1);
+					myReplayButton.setEnabled(level.getLevelNum() >= 1);
 				}
 			}
 		}

@@ -18,7 +18,7 @@ namespace rescueteam.logic.features
     /// </summary>
     public class ChangePartAction : ActionBase
     {
-        private bool searchFoolName = true;
+        private bool searchFullName = true;
         
 
         private string myPartName;
@@ -36,7 +36,7 @@ namespace rescueteam.logic.features
             mySequence = json.getStr("sequence");
             // True means exact name match; false means the part name only has to contain
             // myPartName.
-            searchFoolName = json.getBool("searchFoolName", true);
+            searchFullName = json.getBool("searchFoolName", true);
             isRandomFPS = json.getBool("randomFPS", false);
             isShow = json.getBool("show", true);
 		}
@@ -56,7 +56,7 @@ namespace rescueteam.logic.features
             { 
                 List<SequencePart> sequences = entity.getComponent<MeshPartsComponent>(MeshPartsComponent.componentId).getMeshAnimator().getParts();
 
-                if (searchFoolName)
+                if (searchFullName)
                 {
                     for (int i = 0; i < sequences.Count; i++)
                     {
