@@ -388,14 +388,14 @@ namespace rescueteam.ui
             {
                 myPanel = panel;
                 myVarName = calcVar.getName();
-                var listenerId = calcVar.addValueListener(varListenerHolder);
+                var listenerId = calcVar.addValueListener(onVarValueChanged);
                 addHandler(() =>
                 {
                     calcVar.removeValueListener(listenerId);
                 });
             }
 
-            public void varListenerHolder(CalcVarBase calcVar, float oldValue, float newValue)
+            public void onVarValueChanged(CalcVarBase calcVar, float oldValue, float newValue)
             {
                 // The float value is turned into an int before use, so 0 or less removes the panel
                 // entry.
