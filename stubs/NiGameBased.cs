@@ -601,7 +601,7 @@ namespace ni.game.based
         BaseObject myScreen;
         public Str currentScreenPath;
         public Str lastMap = Str.create("map");
-        public float unshadingTween;
+        public float unshadingTweenDuration;
         public bool fading;
 
         public LevelManager()
@@ -615,17 +615,17 @@ namespace ni.game.based
             });
         }
 
-        public void createUnshadingTween(float duration) { unshadingTween = duration; }
+        public void createUnshadingTween(float duration) { unshadingTweenDuration = duration; }
         public void fadingOn() { fading = true; }
         public void setLevelObjectType(Type levelType) { myLevelType = levelType; }
 
-        public void loadLevelOrWindow(Str path, int index)
+        public void loadLevelOrWindow(Str path, int levelNum)
         {
             unloadCurrent();
             currentScreenPath = path;
             if (path.String.StartsWith("Data/Levels/"))
             {
-                loadLevel(path, index);
+                loadLevel(path, levelNum);
                 return;
             }
             if (path.String.ToLowerInvariant().Contains("map"))

@@ -14,9 +14,9 @@ namespace UnityEngine
             return !ReferenceEquals(o, null) && !o.myDestroyed;
         }
 
-        public static implicit operator bool(Object exists)
+        public static implicit operator bool(Object o)
         {
-            return alive(exists);
+            return alive(o);
         }
 
         public static bool operator ==(Object x, Object y)

@@ -16,14 +16,14 @@ namespace RescueTeam.Tests
 {
     public class LogicTests : System.IDisposable
     {
-        int myCantDo;
+        int myCantDoCount;
         RescueTeamBootManager myGame;
 
         public LogicTests()
         {
             myGame = TestGame.start();
             TestGame.action("PLAY_LEVEL_1");
-            GameServices.Events.registerListener<CantDoActionsEvent>(evt => myCantDo++);
+            GameServices.Events.registerListener<CantDoActionsEvent>(evt => myCantDoCount++);
         }
 
         public void Dispose()
@@ -114,13 +114,13 @@ namespace RescueTeam.Tests
         {
             WorkerBaseFeature.lastShownPath = null;
             click(add("{'features':[{'name':'cut','conditions':{'wood':10},'actions':[{'type':'changeVariables','variables':{'wood':1}}]}]}"));
-            Assert.Equal(new[] { 1, 5 }, new[] { myCantDo, variable("wood") });
+            Assert.Equal(new[] { 1, 5 }, new[] { myCantDoCount, variable("wood") });
             Assert.NotNull(WorkerBaseFeature.lastShownPath);
 
             click(add("{'clicksDisabled':true,'features':[{'name':'cut','actions':[{'type':'changeVariables','variables':{'wood':1}}]},"
                 + "{'name':'boosterUpgradeProduction','actions':[{'type':'changeVariables','variables':{'food':1}}]},"
                 + "{'name':'boosterUpgradeProduction','conditions':{'wood':99},'actions':[{'type':'changeVariables','variables':{'food':9}}]}]}"));
-            Assert.Equal(new[] { 5, 4, 1 }, new[] { variable("wood"), variable("food"), myCantDo });
+            Assert.Equal(new[] { 5, 4, 1 }, new[] { variable("wood"), variable("food"), myCantDoCount });
         }
 
         [Fact]
